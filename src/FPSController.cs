@@ -37,10 +37,13 @@ public class FPSController : MonoBehaviour
     void Update()
     {
         // Look runs even when movementEnabled is false, so the camera can still turn while
-        // movement is locked.
-        HandleLook();
+        // movement is locked. A phone reads touches and the joystick instead of mouse and keys.
+        bool mobile = Application.isMobilePlatform;
+        if (mobile) HandleTouchLook(); else HandleLook();
         if (movementEnabled)
-            HandleMovement();
+        {
+            if (mobile) HandleMobileMovement(); else HandleMovement();
+        }
     }
 
     void HandleLook()
