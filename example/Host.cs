@@ -116,14 +116,14 @@ public class Host
 
     private string Changes()
     {
-        Dictionary<string, string> now = Screen();
+        Dictionary<string, string> now = Snapshot();
         string lines = string.Concat(now.Where(p => _shown.GetValueOrDefault(p.Key) != p.Value).Select(p => p.Key + ": " + p.Value + "\n")
             .Concat(_shown.Keys.Where(k => !now.ContainsKey(k)).Select(k => k + ": (off)\n")));
         _shown = now;
         return lines;
     }
 
-    private Dictionary<string, string> Screen()
+    private Dictionary<string, string> Snapshot()
     {
         Dictionary<string, string> s = new Dictionary<string, string>
         {

@@ -43,7 +43,7 @@ namespace UnityEngine
         {
             for (Transform t = transform; t is not null; t = t.parent)
             {
-                T found = t.GetComponents<T>().FirstOrDefault();
+                T found = t.GetComponent<T>();
                 if (found != null)
                     return found;
             }
