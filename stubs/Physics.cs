@@ -16,23 +16,27 @@ namespace UnityEngine
         internal Vector3 Min => transform.position + center - Size * 0.5f;
         internal Vector3 Max => transform.position + center + Size * 0.5f;
 
-        internal bool Overlaps(Collider other) =>
-            Enumerable.Range(0, 3).All(i => Min[i] <= other.Max[i] && other.Min[i] <= Max[i]);
+        internal bool Overlaps(Collider other)
+        {
+            Vector3 min = Min, max = Max, otherMin = other.Min, otherMax = other.Max;
+            return Enumerable.Range(0, 3).All(i => min[i] <= otherMax[i] && otherMin[i] <= max[i]);
+        }
 
         // Distance at which the ray enters the box; a ray that starts inside it does not enter it.
         internal float? Enter(Ray ray)
         {
             float near = float.NegativeInfinity, far = float.PositiveInfinity;
+            Vector3 min = Min, max = Max;
             for (int i = 0; i < 3; i++)
             {
                 float origin = ray.origin[i], direction = ray.direction[i];
                 if (direction == 0f)
                 {
-                    if (origin < Min[i] || origin > Max[i])
+                    if (origin < min[i] || origin > max[i])
                         return null;
                     continue;
                 }
-                float t1 = (Min[i] - origin) / direction, t2 = (Max[i] - origin) / direction;
+                float t1 = (min[i] - origin) / direction, t2 = (max[i] - origin) / direction;
                 near = Math.Max(near, Math.Min(t1, t2));
                 far = Math.Min(far, Math.Max(t1, t2));
             }
