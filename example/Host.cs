@@ -45,6 +45,8 @@ public class Host
     // Arguments are all read before any input is given, so a bad line changes nothing.
     private string Do(string command, string[] args)
     {
+        if (Application.isMobilePlatform && new[] { "press", "hold", "click", "mouse" }.Contains(command))
+            return "no keyboard or mouse on a phone: " + command;
         switch (command)
         {
             case "press":

@@ -70,7 +70,7 @@ public class ObjectInteract : MonoBehaviour
                     ? LanguageManager.Instance.interactHint + " " + LanguageManager.Instance.interactClose
                     : LanguageManager.Instance.interactHint + " " + LanguageManager.Instance.interactOpen;
 
-                if (Mouse.current.leftButton.wasPressedThisFrame)
+                if (Mouse.current != null && Mouse.current.leftButton.wasPressedThisFrame)
                 {
                     gate.Toggle();
                 }
@@ -90,7 +90,7 @@ public class ObjectInteract : MonoBehaviour
                     ? LanguageManager.Instance.interactHint + " " + LanguageManager.Instance.interactClose
                     : LanguageManager.Instance.interactHint + " " + LanguageManager.Instance.interactOpen;
 
-                if (Mouse.current.leftButton.wasPressedThisFrame)
+                if (Mouse.current != null && Mouse.current.leftButton.wasPressedThisFrame)
                 {
                     contraption.Toggle();
                 }
@@ -108,7 +108,7 @@ public class ObjectInteract : MonoBehaviour
                 interactPrompt.gameObject.SetActive(true);
                 interactPrompt.text = LanguageManager.Instance.interactHint + " " + LanguageManager.Instance.pourGrain;
 
-                if (Mouse.current.leftButton.wasPressedThisFrame)
+                if (Mouse.current != null && Mouse.current.leftButton.wasPressedThisFrame)
                 {
                     sack.Interact();
                 }

@@ -74,9 +74,9 @@ public class TourManager : MonoBehaviour
         if (!_isTourActive || IsEndPanelActive || Time.timeScale == 0)
             return;
 
-        if (Keyboard.current.rightArrowKey.wasPressedThisFrame)
+        if (Keyboard.current != null && Keyboard.current.rightArrowKey.wasPressedThisFrame)
             NextStep();
-        else if (Keyboard.current.leftArrowKey.wasPressedThisFrame)
+        else if (Keyboard.current != null && Keyboard.current.leftArrowKey.wasPressedThisFrame)
             PreviousStep();
         // The water supply can be opened or closed at any time, so the task line follows it.
         RefreshTourTexts();

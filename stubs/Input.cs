@@ -43,7 +43,10 @@ namespace UnityEngine.InputSystem
 
     public class Keyboard
     {
-        public static Keyboard current { get; } = new Keyboard();
+        private static readonly Keyboard _attached = new Keyboard();
+
+        // A phone here has a touch screen only: no keyboard or mouse is attached, so current is null.
+        public static Keyboard current => Application.isMobilePlatform ? null : _attached;
         public readonly Dictionary<string, ButtonControl> keys = new Dictionary<string, ButtonControl>();
 
         private Keyboard()
@@ -63,7 +66,9 @@ namespace UnityEngine.InputSystem
 
     public class Mouse
     {
-        public static Mouse current { get; } = new Mouse();
+        private static readonly Mouse _attached = new Mouse();
+
+        public static Mouse current => Application.isMobilePlatform ? null : _attached;
         public Vector2Control delta { get; } = new Vector2Control();
         public ButtonControl leftButton { get; } = new ButtonControl();
     }

@@ -260,5 +260,8 @@ public class JobTests
         Assert.Equal(0.5f, Player.forward.x, 3);
         game.Run("touch 1600 500 1500 500", "button Interact");
         Assert.True(Find<GateDoor>("Gate (current)").IsOpen);
+        // A phone has no keyboard: the tour goes on by its on-screen buttons.
+        game.Run("button Pause", "button Main Menu", "button Milling Tour", "button Continue");
+        Assert.Equal("Spusťte přívod vody", Text("Tour task"));
     }
 }
