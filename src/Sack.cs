@@ -93,11 +93,12 @@ public class Sack : MonoBehaviour
         _isPouring = false;
         if (TourManager.Instance != null) TourManager.Instance.OnGrainPoured();
 
-        // Already open: dust time is added right away, and the pour count is cleared so Update
+        // Already open: dust time is added right away for the pours not yet counted (none if Update
+        // counted this one when the supply opened mid-pour), and the count is cleared so Update
         // cannot add it a second time.
         if (contraption != null && contraption.IsOpen)
         {
-            _dustTimeRemaining += grainDuration;
+            _dustTimeRemaining += grainDuration * _grainPourCount;
             _grainPourCount = 0;
             if (_dustCoroutine == null)
             {
