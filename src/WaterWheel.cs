@@ -29,10 +29,10 @@ public class WaterWheel : MonoBehaviour
 
         if (_currentSpeed > 0)
         {
-            foreach (var b in parts)
+            foreach (var wheelPart in parts)
             {
                 // Axis length scales speed; the result is Euler degrees this frame.
-                b.part.Rotate(b.axis * _currentSpeed * Time.deltaTime);
+                wheelPart.part.Rotate(wheelPart.axis * _currentSpeed * Time.deltaTime);
             }
         }
     }
