@@ -45,8 +45,9 @@ public class Host
     // Arguments are all read before any input is given, so a bad line changes nothing.
     private string Do(string command, string[] args)
     {
-        if (Application.isMobilePlatform && new[] { "press", "hold", "click", "mouse" }.Contains(command))
-            return "no keyboard or mouse on a phone: " + command;
+        // Asks the devices themselves, so the host follows whatever the input system attaches.
+        if ((command is "press" or "hold" && Keyboard.current == null) || (command is "click" or "mouse" && Mouse.current == null))
+            return "no keyboard or mouse attached: " + command;
         switch (command)
         {
             case "press":
